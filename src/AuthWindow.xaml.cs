@@ -23,8 +23,8 @@ namespace PelsaRo.Labels
 		}
 
 		/// <summary>
-		/// Each call builds a new hub connection and handlers; ForceNewToken is not read here, so a
-		/// new key comes only from the server's reply.
+		/// Each call builds a new hub connection and handlers; ForceNewToken first deletes the key
+		/// shown, so the server makes a new one.
 		/// </summary>
 		private async void GetAuthToken(bool ForceNewToken)
 		{
@@ -69,6 +69,7 @@ namespace PelsaRo.Labels
 			{
 				WorkstationGroupKey = config.getAppSetting("WorkstationGroupKey");
 				Username = config.getAppSetting("Username");
+				if (ForceNewToken) { await connection.InvokeAsync("DeleteWorkstationKey", lblWorkstationKey.Content); }
 				// The saved group key and username are sent so the server can reuse an existing
 				// key for this workstation.
 				var result = await connection.InvokeAsync<WorkstationKeyResponse>("RequestWorkstationKey", WorkstationGroupKey, Username);

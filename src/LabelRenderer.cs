@@ -140,9 +140,7 @@ namespace PelsaRo.Labels
                     template.Append("^CF0,40");
                     template.Append("^FO10,30,2^FB436,5,,C^FD{0}^FS");
                     template.Append("^FO10,105^GB440,80,40,W^FS");
-                    // The "^^" is passed through unchanged, because AppendFormat only treats
-                    // braces as special.
-                    template.Append("^FO10,110,2^A0,35^^FB436,,,C^FD{2}^FS");
+                    template.Append("^FO10,110,2^A0,35^FB436,,,C^FD{2}^FS");
                     template.Append("^BY3,,60");//Set default barcode width and height
                     if (IsNumericBarcode && barcodeValue.Length % 2 == 0)
                     {

@@ -19,7 +19,7 @@ namespace PelsaRo.Labels
 	{
 		public static string configDirPath = $"{Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)}\\Contoso Software\\PelsaRo.Labels\\";
 		public static string configFilepath = configDirPath + "PelsaRo.Labels.config";
-		private static string ApiURL = "https://app.labelhost.example"; 
+		private static string ApiURL = Environment.GetEnvironmentVariable("LABELS_API_URL") ?? "https://app.labelhost.example";
 		public static string ApiAuth = ApiURL + "/hubs/WorkstationApproval";
 		/// <summary>
 		/// The {0} slot takes the workstation key shown in AuthWindow.
@@ -77,9 +77,7 @@ namespace PelsaRo.Labels
 			// fetch succeeds.
 			while (AuthReturnType != HttpStatusCode.OK)
 			{
-				// Not awaited, so AuthReturnType checked next may still hold the previous
-				// attempt's result.
-				GetItemList();
+				await GetItemList();
 
 				// 0 means no attempt has finished yet, so approval is opened only on a real
 				// failure code.
@@ -105,7 +103,7 @@ namespace PelsaRo.Labels
 			ReadConfig();
 		}
 
-		private async void GetItemList()
+		private async Task GetItemList()
 		{
 			Stopwatch timer = new Stopwatch();
 			timer.Start();
@@ -135,7 +133,7 @@ namespace PelsaRo.Labels
 			try
 			{
 				// Polls once a second until the first successful fetch fills the list; later calls
-				// use the list already held.
+				// use the list that GetItemList last fetched.
 				while (PublicItemList == null) { await Task.Delay(1000); }
 
 				RegisterItemList items = (RegisterItemList)this.Resources["RegisterItemList"];
@@ -146,11 +144,10 @@ namespace PelsaRo.Labels
 					foreach (ArItemDto i in PublicItemList)
 					{
 						string Category;
-						if (i.CategoryId != null)
+						if (i.CategoryId != null && i.FullyQualifiedName.Contains(":"))
 						{
 							// Category is the fully qualified name up to the first colon;
-							// "Drinks:Cola" gives "Drinks". A name without a colon throws, and the
-							// outer catch stops the whole load.
+							// "Drinks:Cola" gives "Drinks". A name without a colon gives no category.
 							Category = i.FullyQualifiedName.Substring(0, i.FullyQualifiedName.IndexOf(":"));
 						}
 						else
@@ -174,6 +171,7 @@ namespace PelsaRo.Labels
 						});
 					}
 
+					ApplySortByCategory();
 					// RegisterItemList raises collection events, but the filter reads settings and
 					// text, so the view is refreshed explicitly.
 					CollectionViewSource.GetDefaultView(dataGrid1.ItemsSource).Refresh();
@@ -248,6 +246,13 @@ namespace PelsaRo.Labels
 			{
 
 			}
+		}
+
+		private void ApplySortByCategory()
+		{
+			ICollectionView view = CollectionViewSource.GetDefaultView(dataGrid1.ItemsSource);
+			view.SortDescriptions.Clear();
+			if (SortByCategory) { view.SortDescriptions.Add(new SortDescription("Category", ListSortDirection.Ascending)); }
 		}
 
 		#region GUI Events
@@ -370,8 +375,9 @@ namespace PelsaRo.Labels
 			}
 		}
 
-		private void Refresh_Click(object sender, RoutedEventArgs e)
+		private async void Refresh_Click(object sender, RoutedEventArgs e)
 		{
+			await GetItemList();
 			APIPopulateList();
 		}
 
@@ -393,7 +399,7 @@ namespace PelsaRo.Labels
 
 			if (newSettings.ShowDialog().GetValueOrDefault())
 			{
-				string newSelectedPrinterName = newSettings.cmbLabelPrinterName.SelectedItem.ToString();
+				string newSelectedPrinterName = newSettings.cmbLabelPrinterName.SelectedItem?.ToString() ?? selectedPrinter;
 				if (newSelectedPrinterName != selectedPrinter)
 				{
 					config.setAppSetting("SelectedPrinter", newSelectedPrinterName);
@@ -414,6 +420,7 @@ namespace PelsaRo.Labels
 				{
 					config.setAppSetting("SortByCategory", newSortByCategory.ToString());
 					SortByCategory = newSortByCategory;
+					ApplySortByCategory();
 				}
 
 				bool newShowInactive = newSettings.cbShowInactive.IsChecked.GetValueOrDefault();

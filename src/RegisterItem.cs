@@ -133,10 +133,10 @@ namespace PelsaRo.Labels
 				}
 			}
 
-			// Unrecognised strings leave Type unchanged, and a null value throws on ToString.
+			// Unrecognised strings and null leave Type unchanged.
 			set
 			{
-				switch (value.ToString())
+				switch (value)
 				{
 					case "Inventory":
 						m_Type = 0;
