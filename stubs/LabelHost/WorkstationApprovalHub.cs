@@ -64,8 +64,8 @@ public class WorkstationApprovalHub : Hub
     {
         lock (_state)
         {
-            if (workstationKey != null && _state.Keys.Remove(workstationKey, out var tied) &&
-                _state.Groups[tied.GroupKey].PendingKey == workstationKey)
+            // Only pending keys are held in Keys, so the key removed is its group's pending one.
+            if (workstationKey != null && _state.Keys.Remove(workstationKey, out var tied))
             {
                 _state.Groups[tied.GroupKey].PendingKey = null;
             }
