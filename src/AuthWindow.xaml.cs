@@ -29,15 +29,17 @@ namespace PelsaRo.Labels
 		private async void GetAuthToken(bool ForceNewToken)
 		{
 			APP_Config config = new APP_Config(MainWindow.configFilepath, MainWindow.configDirPath);
-			connection = new HubConnectionBuilder()
+			// The connection of the key shown before is ended with its handlers.
+			_ = connection?.DisposeAsync();
+			HubConnection hub = connection = new HubConnectionBuilder()
 				.WithUrl(MainWindow.ApiAuth)
 				.Build();
 			// When the connection drops, it restarts after a random whole-second wait of 0 to 4
-			// seconds.
+			// seconds, unless a new key or the window's closing has ended it meanwhile.
 			connection.Closed += async (error) =>
 			{
 				await Task.Delay(new Random().Next(0, 5) * 1000);
-				await connection.StartAsync();
+				if (hub == connection) { await hub.StartAsync(); }
 			};
 
 			// The approval arrives on a hub callback thread, so config writes and closing the
@@ -103,6 +105,13 @@ namespace PelsaRo.Labels
 		private void GenerateNewKey_Click(object sender, RoutedEventArgs e)
 		{
 			GetAuthToken(true);
+		}
+
+		protected override void OnClosed(EventArgs e)
+		{
+			_ = connection.DisposeAsync();
+			connection = null;
+			base.OnClosed(e);
 		}
 	}
 }

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data.SqlClient;
 using System.Diagnostics;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -344,9 +345,10 @@ namespace PelsaRo.Labels
 				System.Printing.PrintTicket ticket = dlg.PrintQueue.DefaultPrintTicket;
 				System.Printing.PrintQueue tempPrintQueue = dlg.PrintQueue;
 				dlg.PrintQueue = tempPrintQueue;
-				// Presets the queue name from settings before the dialog opens, so the user can
-				// still change printer.
-				dlg.PrintQueue.Name = (string)SelectedPrinter;
+				// Preselects the saved printer's queue, when it is installed, before the dialog
+				// opens, so the user can still change printer.
+				dlg.PrintQueue = new System.Printing.LocalPrintServer().GetPrintQueues(new[] { System.Printing.EnumeratedPrintQueueTypes.Local, System.Printing.EnumeratedPrintQueueTypes.Connections })
+					.FirstOrDefault(queue => queue.FullName == SelectedPrinter) ?? dlg.PrintQueue;
 
 				bool? result = dlg.ShowDialog();
 				if (result == true)

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace PelsaRo.Labels
 {
@@ -93,8 +94,8 @@ namespace PelsaRo.Labels
         // Returns true on success, false on failure.
         public static bool SendFileToPrinter(string szPrinterName, string szFileName)
         {
-            var fileStream = new FileStream(szFileName, FileMode.Open);
-            var binaryReader = new BinaryReader(fileStream);
+            using var fileStream = new FileStream(szFileName, FileMode.Open, FileAccess.Read);
+            using var binaryReader = new BinaryReader(fileStream);
             _ = new byte[fileStream.Length];
             var pUnmanagedBytes = new IntPtr(0);
             var nLength = Convert.ToInt32(fileStream.Length);
@@ -116,15 +117,16 @@ namespace PelsaRo.Labels
                 return true;
             IntPtr pBytes;
             Int32 dwCount;
-            // How many characters are in the string?
-            dwCount = szString.Length;
-            // Assume that the printer is expecting ANSI text, and then convert
-            // the string to ANSI text.
-            pBytes = Marshal.StringToCoTaskMemAnsi(szString);
-            // Send the converted ANSI string to the printer.
-            SendBytesToPrinter(szPrinterName, pBytes, dwCount);
+            // The labels select UTF-8 with ^CI28, so the string is converted to UTF-8
+            // and counted in bytes, not characters.
+            var bytes = Encoding.UTF8.GetBytes(szString);
+            dwCount = bytes.Length;
+            pBytes = Marshal.AllocCoTaskMem(dwCount);
+            Marshal.Copy(bytes, 0, pBytes, dwCount);
+            // Send the converted string to the printer.
+            bool success = SendBytesToPrinter(szPrinterName, pBytes, dwCount);
             Marshal.FreeCoTaskMem(pBytes);
-            return true;
+            return success;
         }
     }
 }

@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Threading;
 using PelsaRo.Labels;
 using Xunit;
@@ -55,5 +57,26 @@ public class LabelRendererTests
         Assert.Contains("^FO60,130^BC,,,,,A^FD1234567^FS", zpl);
         Assert.DoesNotContain("^A0,35", zpl);
         Assert.DoesNotContain("1.5", zpl);
+    }
+
+    [Fact]
+    public void SendFileToPrinter_ReadsAFileOpenElsewhere_AndReleasesIt()
+    {
+        string path = Path.GetTempFileName();
+        File.WriteAllText(path, "^XA^XZ");
+        try
+        {
+            using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                try { RawPrinterHelper.SendFileToPrinter("No such printer", path); }
+                catch (DllNotFoundException) { } // no spooler on this machine
+            }
+
+            new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+        }
+        finally
+        {
+            File.Delete(path);
+        }
     }
 }
