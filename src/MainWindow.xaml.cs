@@ -106,25 +106,20 @@ namespace PelsaRo.Labels
 
 		private async Task GetItemList()
 		{
-			Stopwatch timer = new Stopwatch();
-			timer.Start();
 			try
 			{
 				// Any non-HTTP failure is recorded as BadRequest, which also triggers the approval
 				// window.
 				PublicItemList = await new ItemService(ApiURL, AuthToken, OrganizationId).GetAllItemsAsync(1000);
-				timer.Stop();
 
 				AuthReturnType = HttpStatusCode.OK;
 			}
 			catch (ItemService.SimpleHttpResponseException ex)
 			{
-				timer.Stop();
 				AuthReturnType = ex.StatusCode;
 			}
 			catch (Exception)
 			{
-				timer.Stop();
 				AuthReturnType = HttpStatusCode.BadRequest;
 			}
 		}
@@ -342,9 +337,6 @@ namespace PelsaRo.Labels
 			if (dataGrid1.SelectedItems.Count > 0)
 			{
 				PrintDialog dlg = new PrintDialog();
-				System.Printing.PrintTicket ticket = dlg.PrintQueue.DefaultPrintTicket;
-				System.Printing.PrintQueue tempPrintQueue = dlg.PrintQueue;
-				dlg.PrintQueue = tempPrintQueue;
 				// Preselects the saved printer's queue, when it is installed, before the dialog
 				// opens, so the user can still change printer.
 				dlg.PrintQueue = new System.Printing.LocalPrintServer().GetPrintQueues(new[] { System.Printing.EnumeratedPrintQueueTypes.Local, System.Printing.EnumeratedPrintQueueTypes.Connections })
@@ -368,7 +360,6 @@ namespace PelsaRo.Labels
 						}
 					}
 
-					LabelRenderer lr = new LabelRenderer();
 					string LabelZPL = LabelRenderer.RenderLabel(QueueList, SelectedTemplate);
 					// The rendered text goes to the printer as raw data, bypassing the driver's
 					// page layout.

@@ -96,7 +96,6 @@ namespace PelsaRo.Labels
         {
             using var fileStream = new FileStream(szFileName, FileMode.Open, FileAccess.Read);
             using var binaryReader = new BinaryReader(fileStream);
-            _ = new byte[fileStream.Length];
             var pUnmanagedBytes = new IntPtr(0);
             var nLength = Convert.ToInt32(fileStream.Length);
             var bytes = binaryReader.ReadBytes(nLength);
