@@ -1,6 +1,5 @@
 using System;
 using System.Drawing.Printing;
-using System.Linq;
 using System.Windows;
 
 namespace PelsaRo.Labels
@@ -18,7 +17,7 @@ namespace PelsaRo.Labels
         {
             InitializeComponent();
 
-            foreach (LabelTemplate tmpTemplate in Enum.GetValues(typeof(LabelTemplate)).Cast<LabelTemplate>())
+            foreach (LabelTemplate tmpTemplate in Enum.GetValues(typeof(LabelTemplate)))
             {
                 cmbSelectedTemplate.Items.Add(tmpTemplate);
             }
