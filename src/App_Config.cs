@@ -217,7 +217,7 @@ namespace PelsaRo.Labels
                 new ConfigDefault("OrganizationId", string.Empty),
                 new ConfigDefault("SortByCategory", "true"),
                 new ConfigDefault("ShowInactive", "false"),
-                new ConfigDefault("DefaultLabelTemplate", 0.ToString()),
+                new ConfigDefault("DefaultLabelTemplate", ((int)LabelTemplate.StandardLabel).ToString()),
                 new ConfigDefault("SelectedPrinter", string.Empty)
             };
         }
