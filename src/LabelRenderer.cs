@@ -16,7 +16,7 @@ namespace PelsaRo.Labels
         /// True when the value converts to an Int32. A numeric SKU with more than ten digits, or
         /// beyond ±2147483647, counts as non-numeric, as do decimals and strings with spaces.
         /// </summary>
-        public static bool CheckIfInUsingConvert(object value)
+        public static bool CheckIfIntUsingConvert(object value)
         {
             try
             {
@@ -53,7 +53,7 @@ namespace PelsaRo.Labels
 
                 bool IsNumericBarcode = true;
                 // Check if the value is numeric for a sku, if no clearly its not
-                if (!CheckIfInUsingConvert(BarCodeValue)) IsNumericBarcode = false;
+                if (!CheckIfIntUsingConvert(BarCodeValue)) IsNumericBarcode = false;
 
                 // The second part of the condition reduces to "shorter than 9 characters"; only
                 // longer non-numeric values trigger the prompt.
@@ -99,7 +99,7 @@ namespace PelsaRo.Labels
             int bar2 = 1;
             int barcodeLengthPixels;
             bool IsNumericBarcode;
-            if (LabelRenderer.CheckIfInUsingConvert(barcodeValue))
+            if (LabelRenderer.CheckIfIntUsingConvert(barcodeValue))
             {
                 IsNumericBarcode = true;
                 // This is how many pixels wide this label should be (456)
